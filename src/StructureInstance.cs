@@ -1,0 +1,16 @@
+/*
+ * Records a placed structure's ID and model, plus a nullable type field for each category.
+ */
+using TMPro;
+using UnityEngine;
+
+public class StructureInstance
+{
+    public int ID;
+    public StructureModel model;
+
+    public FacultyType? facultyType;
+    public DormitoryType? dormitoryType;
+    public DecorationType? decorationType;
+    public PracticeType? practiceType;
+}
