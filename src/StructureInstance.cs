@@ -1,7 +1,6 @@
 /*
  * Records a placed structure's ID and model, plus a nullable type field for each category.
  */
-using TMPro;
 using UnityEngine;
 
 public class StructureInstance
