@@ -89,7 +89,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
     }
 
     public static class LayerMask
@@ -116,7 +115,6 @@ namespace UnityEngine
                 return false;
             }
             hitInfo.point = ray.GetPoint(enter);
-            hitInfo.distance = enter;
             return true;
         }
     }

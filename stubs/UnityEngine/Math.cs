@@ -71,7 +71,6 @@ namespace UnityEngine
         public bool Equals(Vector3Int other) => x == other.x && y == other.y && z == other.z;
         public override bool Equals(object other) => other is Vector3Int v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public struct Quaternion
