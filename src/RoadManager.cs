@@ -25,8 +25,10 @@ public class RoadManager : MonoBehaviour
 
     public void PlaceRoad(Vector3Int position)
     {
-        if (!placementMode)
+        // A press starts a new drag, also when Escape dropped the release of the last one.
+        if (!placementMode || Input.GetMouseButtonDown(0))
         {
+            FinishPlacingRoad();
             if (!placementManager.CheckIfPositionInBound(position))
                 return;
             if (placementManager.CheckIfPositionIsFree(position))

@@ -99,6 +99,9 @@ public class GameTests
     {
         Play("click but_Road", "key Escape", "mouse 3 3", "down", "up");
         Assert.Empty(Roads());
+
+        Play("click but_Road", "mouse 0 0", "down", "mouse 0 2", "key Escape", "up", "click but_Road", "mouse 5 5", "down", "up");
+        Assert.Equal(new[] { "0,0", "0,1", "0,2", "5,5" }, Roads());
     }
 
     [Fact]
