@@ -1,7 +1,7 @@
 /*
  * Turns the left mouse button into grid events: each frame the cell under the pointer is found by
  * a ray onto the Ground layer, rounded to whole cells. A press hands that cell to OnMouseClick,
- * holding the button hands it to OnMouseHold, and the release calls OnMouseUp. The game manager
+ * holding the button on later frames hands it to OnMouseHold, and the release calls OnMouseUp. The game manager
  * sets and clears these callbacks to choose the active tool.
  */
 using System;
@@ -20,7 +20,7 @@ public class InputManager : MonoBehaviour
         {
             OnMouseClick?.Invoke(position.Value);
         }
-        if (position.HasValue && Input.GetMouseButton(0))
+        else if (position.HasValue && Input.GetMouseButton(0))
         {
             OnMouseHold?.Invoke(position.Value);
         }
