@@ -4,7 +4,7 @@
  * up a price and returns early if gameManager.moneyF is below it. It then checks the footprint
  * through placementManager, places the prefab, deducts the price and plays a sound, so money is
  * taken only after a successful placement. Buildings need every footprint cell in bounds and
- * empty, with at least one cell beside a road, while decorations need only a free cell in bounds.
+ * empty, with at least one cell beside a road, while decorations need only free cells in bounds.
  * A preview starts in StartDecorationPreview, is moved each frame by Update, and ends in
  * CancelPreview on Escape or right after a click.
  */
@@ -325,8 +325,8 @@ public class StructureManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Decorations need no road: only the cell at position is tested for bounds and emptiness,
-    /// while width and height are just passed on to PlaceObjectOnTheMap.
+    /// Decorations need no road: every cell of the width by height block starting at position is
+    /// tested for bounds and emptiness before PlaceObjectOnTheMap takes them.
     /// </summary>
     internal void PlaceDecoration(Vector3Int position, DecorationType facType, int height, int width)
     {
@@ -338,7 +338,11 @@ public class StructureManager : MonoBehaviour
             Debug.Log("Not enough money to place faculty: " + facType.ToString());
             return;
         }
-        if (DefaultCheck(position))
+        bool footprintFree = true;
+        for (int x = 0; x < width; x++)
+            for (int y = 0; y < height; y++)
+                footprintFree = footprintFree && DefaultCheck(position + new Vector3Int(x, 0, y));
+        if (footprintFree)
         {
             StructurePrefabs structPref = new StructurePrefabs();
             switch (facType)
@@ -433,11 +437,12 @@ public class StructureManager : MonoBehaviour
             return;
 
         // The preview is moved before input is read, so a click places the decoration on the cell
-        // where it is drawn this frame.
-        Vector3Int mouseGridPos = GetMouseGridPosition();
+        // where it is drawn this frame. With no ground under the cursor it stays where it was.
+        Vector3Int? mouseGridPos = GetMouseGridPosition();
 
         // Update preview position to follow the grid
-        decorationPreviewObject.transform.position = mouseGridPos;
+        if (mouseGridPos.HasValue)
+            decorationPreviewObject.transform.position = mouseGridPos.Value;
 
         // Handle cancel input (Escape key)
         if (Input.GetKeyDown(KeyCode.Escape))
@@ -446,18 +451,18 @@ public class StructureManager : MonoBehaviour
             return; // Exit immediately to avoid null reference later
         }
 
-        // Handle confirm input (e.g., left click)
-        if (Input.GetMouseButtonDown(0))
+        // Handle confirm input (e.g., left click); a click off the ground is ignored
+        if (Input.GetMouseButtonDown(0) && mouseGridPos.HasValue)
         {
             // Escape is tested first, so pressing it and clicking in the same frame cancels
             // without placing. After a click the preview ends whether or not placement succeeded,
             // so a failed attempt for lack of money or a taken cell needs a new preview.
-            PlaceDecoration(mouseGridPos, selectedDecorationType.Value, previewHeight, previewWidth);
+            PlaceDecoration(mouseGridPos.Value, selectedDecorationType.Value, previewHeight, previewWidth);
             CancelPreview();
         }
     }
 
-    private Vector3Int GetMouseGridPosition()
+    private Vector3Int? GetMouseGridPosition()
     {
         // Raycast from mouse position to find where the grid/terrain is
         Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -467,8 +472,7 @@ public class StructureManager : MonoBehaviour
             // Rounds to the nearest cell, e.g. a hit at (2.6, 0.1, 4.4) gives (3, 0, 4).
             return Vector3Int.RoundToInt(hit.point);
         }
-        // With no ground under the cursor the preview jumps to the origin, and a click then
-        // attempts placement at (0, 0, 0).
-        return Vector3Int.zero; // fallback
+        // No ground under the cursor: there is no cell to preview or place on.
+        return null;
     }
 }

@@ -10,7 +10,7 @@ public class StructureModel : MonoBehaviour
     public void CreateModel(GameObject model)
     {
         GameObject newModel = Instantiate(model, transform);
-        yHeight = newModel.transform.position.y;
+        yHeight = newModel.transform.localPosition.y;
     }
     public void SwapModel(GameObject model, Quaternion rotation)
     {

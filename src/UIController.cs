@@ -92,8 +92,9 @@ public class UIController : MonoBehaviour
     {
 
         // Without a root element nothing below can be queried, so no buttons are wired and later
-        // hide or show calls would hit null containers.
-        if (ui == null)
+        // hide or show calls would hit null containers. The buttons are wired on the first enable
+        // only, as a later one would add every click handler again.
+        if (ui == null || btnFaculties != null)
         {
             return;
         }

@@ -238,6 +238,18 @@ public class GameTests
         Assert.Equal(CellType.Decoration, Cell(3, 4));
         Assert.Equal(70, scene.gameManager.moneyF, 0);
 
+        // A 2 by 2 footprint reaching the road at (5,5) is refused, and a click off the ground is ignored.
+        Play("click but_Road", "mouse 5 5", "down", "up");
+        scene.structureManager.StartDecorationPreview(DecorationType.Sakura, prefab, 2, 2);
+        Play("mouse 4 4", "down", "up");
+        Assert.Equal(CellType.Empty, Cell(4, 4));
+        scene.structureManager.StartDecorationPreview(DecorationType.Sakura, prefab, 1, 1);
+        PlayerLoop.Scene.First(g => g.name == "Ground").layer = 0;
+        Play("mouse 0 0", "down", "up");
+        Assert.Equal(CellType.Empty, Cell(0, 0));
+        Assert.Equal(70, scene.gameManager.moneyF, 0);
+        PlayerLoop.Scene.First(g => g.name == "Ground").layer = LayerMask.NameToLayer("Ground");
+
         scene.structureManager.StartDecorationPreview(DecorationType.Sakura, prefab, 1, 1);
         Play("mouse 6 6", "key Escape", "down", "up");
         Assert.Equal(CellType.Empty, Cell(6, 6));
