@@ -44,8 +44,7 @@ public class GridSearch
             if (q.Equals(endPosition))
             {
                 // reconstruim
-                path = GeneratePath(parentMap, q);
-                return path;
+                return GeneratePath(parentMap, q);
             }
 
             var neighbours = grid.GetAdjacentCells(q, isAgent);
@@ -59,9 +58,8 @@ public class GridSearch
                 {
 
                     gScore[n] = tentativeGScore;
-                    var newFScore = tentativeGScore + ManhattanDiscance(endPosition, n);
                     open.Add(n);
-                    fScore[n] = newFScore;
+                    fScore[n] = tentativeGScore + ManhattanDistance(endPosition, n);
                     parentMap[n] = q;
 
                 }
@@ -84,7 +82,7 @@ public class GridSearch
         return bestSoFar;
     }
 
-    private static float ManhattanDiscance(Point endPos, Point point)
+    private static float ManhattanDistance(Point endPos, Point point)
     {
         return Math.Abs(endPos.X - point.X) + Math.Abs(endPos.Y - point.Y);
     }

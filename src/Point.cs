@@ -21,9 +21,8 @@ public class Point
             return false;
         }
 
-        if (obj is Point)
+        if (obj is Point pointObj)
         {
-            Point pointObj = obj as Point;
             return this.X == pointObj.X && this.Y == pointObj.Y;
         }
 
