@@ -35,7 +35,7 @@ public class GameManager : MonoBehaviour
     private bool buildMode = false;
     void Start()
     {
-        uiController.OnRoadAPlacement += RoadPlacementHandler;
+        uiController.OnRoadPlacement += RoadPlacementHandler;
 
         // Each lambda captures its building type, so one handler method serves every variant of a
         // category.

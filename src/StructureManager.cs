@@ -279,20 +279,20 @@ public class StructureManager : MonoBehaviour
     /// Here the footprint comes from the caller, given height first and width second, and every
     /// cell of it is checked with the same road rule as faculties.
     /// </summary>
-    internal void PlacePractice(Vector3Int position, PracticeType facType,int height, int width)
+    internal void PlacePractice(Vector3Int position, PracticeType practiceType,int height, int width)
     {
 
         PracticeType? type = null;
-        float cost = GetPracticeCost(facType);
+        float cost = GetPracticeCost(practiceType);
         if (gameManager.moneyF < cost)
         {
-            Debug.Log("Not enough money to place faculty: " + facType.ToString());
+            Debug.Log("Not enough money to place faculty: " + practiceType.ToString());
             return;
         }
         if (CheckBigStructure(position, width, height))
         {
             StructurePrefabs structPref = new StructurePrefabs();
-            switch (facType)
+            switch (practiceType)
             {
                 case PracticeType.Assist:
                     structPref.prefab = Assist.prefab;
@@ -328,14 +328,14 @@ public class StructureManager : MonoBehaviour
     /// Decorations need no road: every cell of the width by height block starting at position is
     /// tested for bounds and emptiness before PlaceObjectOnTheMap takes them.
     /// </summary>
-    internal void PlaceDecoration(Vector3Int position, DecorationType facType, int height, int width)
+    internal void PlaceDecoration(Vector3Int position, DecorationType decorationType, int height, int width)
     {
 
         DecorationType? type = null;
-        float cost = GetDecorationCost(facType);
+        float cost = GetDecorationCost(decorationType);
         if (gameManager.moneyF < cost)
         {
-            Debug.Log("Not enough money to place faculty: " + facType.ToString());
+            Debug.Log("Not enough money to place faculty: " + decorationType.ToString());
             return;
         }
         bool footprintFree = true;
@@ -345,7 +345,7 @@ public class StructureManager : MonoBehaviour
         if (footprintFree)
         {
             StructurePrefabs structPref = new StructurePrefabs();
-            switch (facType)
+            switch (decorationType)
             {
                 case DecorationType.Lantern:
                     structPref.prefab = Lantern.prefab;

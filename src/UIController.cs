@@ -17,7 +17,7 @@ public class UIController : MonoBehaviour
     public System.Action OnCasaCulturaPlacement;
     public System.Action OnLiceuPlacement;
     public System.Action OnSpitalPlacement;
-    public System.Action OnRoadAPlacement;
+    public System.Action OnRoadPlacement;
     public System.Action OnDelete;
     public System.Action OnLanternPlacement;
     public System.Action OnSakuraPlacement;
@@ -135,7 +135,7 @@ public class UIController : MonoBehaviour
         but_CorpMed.clicked += () => OnCorpMedPlacement?.Invoke();
 
         but_Road = ui.Q<Button>("but_Road");
-        but_Road.clicked += () => OnRoadAPlacement?.Invoke();
+        but_Road.clicked += () => OnRoadPlacement?.Invoke();
 
         but_Delete = ui.Q<Button>("but_Delete");
         but_Delete.clicked += () => OnDelete?.Invoke();
