@@ -38,7 +38,8 @@ public class GameTests
     }
 
     private string[] Roads() =>
-        Enumerable.Range(0, 15).SelectMany(x => Enumerable.Range(0, 15).Where(z => Cell(x, z) == CellType.Road).Select(z => $"{x},{z}")).ToArray();
+        Enumerable.Range(0, scene.placementManager.width).SelectMany(x =>
+            Enumerable.Range(0, scene.placementManager.height).Where(z => Cell(x, z) == CellType.Road).Select(z => $"{x},{z}")).ToArray();
 
     [Fact]
     public void StartShowsOpeningStatsWithTheCategoryBoxHidden()
